@@ -56,7 +56,7 @@ namespace LojaPremios
         }
     }
 
-    public interface IFinishApp
+    public partial interface IFinishApp
     {
         void CloseApp();
         bool GetConnectionStatus();
