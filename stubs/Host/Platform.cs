@@ -87,12 +87,13 @@ namespace LojaPremios.Host
                     continue;
                 }
                 var view = (View)element;
-                Console.WriteLine($"{view.StyleId}: {(view.IsVisible ? "shown" : "hidden")}");
+                void PrintVisibility() => Console.WriteLine($"{view.StyleId}: {(view.IsVisible ? "shown" : "hidden")}");
+                PrintVisibility();
                 view.PropertyChanged += (sender, e) =>
                 {
                     if (e.PropertyName == VisualElement.IsVisibleProperty.PropertyName)
                     {
-                        Console.WriteLine($"{view.StyleId}: {(view.IsVisible ? "shown" : "hidden")}");
+                        PrintVisibility();
                     }
                 };
                 if (view is WebView web)
