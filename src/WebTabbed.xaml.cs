@@ -15,7 +15,7 @@ namespace LojaPremios
             var conected = closeApp.GetConnectionStatus();
             if (!conected)
             {
-                if (Device.RuntimePlatform.Equals("iOS"))
+                if (Device.RuntimePlatform.Equals(Device.iOS))
                 {
                     DisplayAlert("Sem Conexão com a internet", "Verifique sua conexão", "OK");
 
